@@ -184,6 +184,12 @@ public class UIHUD : SingletonComponent<UIHUD>, IUIScreen
 
     private void OnGUI()
     {
+        // Insert открывает и закрывает меню
+        if (Event.current.type == EventType.KeyDown && Event.current.keyCode == KeyCode.Insert)
+        {
+            isMenuVisible = !isMenuVisible;
+            Event.current.Use();
+        }
         if (!isMenuVisible) return;
 
         GUIStyle windowStyle = GetCachedStyle("darkBox", new Color(0.1f, 0.1f, 0.1f, 1f), 15);
