@@ -44,13 +44,24 @@ public abstract class HostTest : IDisposable
         return output.ToString();
     }
 
-    // Щелчок по надписи последнего кадра, или по той, что на after строк ниже неё
-    protected string Click(Host host, string text, int after = 0)
+    // Строка надписи последнего кадра, или та, что на after строк ниже неё
+    private string Drawn(string text, int after)
     {
         string[] lines = output.ToString().Split('\n');
-        int index = Array.FindLastIndex(lines, line => line.EndsWith("] " + text));
-        Match place = Regex.Match(lines[index + after], @"\[(.+),(.+)\]");
+        return lines[Array.FindLastIndex(lines, line => line.EndsWith("] " + text)) + after];
+    }
+
+    protected string Click(Host host, string text, int after = 0)
+    {
+        Match place = Regex.Match(Drawn(text, after), @"\[(.+),(.+)\]");
         return Frames(host, $"click {place.Groups[1]} {place.Groups[2]}");
+    }
+
+    // Текст кнопки бинда, нарисованной справа от команды
+    protected string BindButton(string command)
+    {
+        string line = Drawn(command, 1);
+        return line.Substring(line.IndexOf("] ") + 2);
     }
 
     // Команды, полученные консолью игры
@@ -62,5 +73,17 @@ public abstract class HostTest : IDisposable
     protected static JObject Settings()
     {
         return JObject.Parse(File.ReadAllText("cfg/booster_settings.cfg"));
+    }
+
+    // Бинды из файла настроек: команда и клавиша
+    protected static string[] SavedBinds()
+    {
+        return Settings()["bindEntries"].Select(entry => $"{entry["command"]} {entry["keyCode"]}").ToArray();
+    }
+
+    protected static void SaveSettings(string text)
+    {
+        Directory.CreateDirectory("cfg");
+        File.WriteAllText("cfg/booster_settings.cfg", text);
     }
 }

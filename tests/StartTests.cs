@@ -1,4 +1,3 @@
-using System.Linq;
 using Xunit;
 
 public class StartTests : HostTest
@@ -14,8 +13,7 @@ public class StartTests : HostTest
 
         new Host("Alice");
         Assert.Equal(binds, Commands());
-        Assert.Equal(new[] { "/kit K", "/up Z", "/remove X", "/tpc C", "/map M", "FastLoot H" },
-            Settings()["bindEntries"].Select(entry => $"{entry["command"]} {entry["keyCode"]}"));
+        Assert.Equal(new[] { "/kit K", "/up Z", "/remove X", "/tpc C", "/map M", "FastLoot H" }, SavedBinds());
         Assert.False((bool)Settings()["shadowsDisabled"]);
 
         output.GetStringBuilder().Clear();

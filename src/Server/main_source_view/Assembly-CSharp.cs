@@ -192,6 +192,22 @@ public class UIHUD : SingletonComponent<UIHUD>, IUIScreen
         }
         if (!isMenuVisible) return;
 
+        // Ожидающий бинд получает следующую нажатую клавишу
+        if (currentBindingCommand != null && Event.current.type == EventType.KeyDown && Event.current.keyCode != KeyCode.None)
+        {
+            commandBinds[currentBindingCommand] = Event.current.keyCode;
+            if (currentBindingCommand.StartsWith("/"))
+            {
+                ExecuteCommand(currentBindingCommand);
+            }
+            else
+            {
+                ConsoleSystem.Run(ConsoleSystem.Option.Client, $"bind {Event.current.keyCode.ToString().ToLower()} fastloot");
+            }
+            currentBindingCommand = null;
+            SaveAllSettings();
+        }
+
         GUIStyle windowStyle = GetCachedStyle("darkBox", new Color(0.1f, 0.1f, 0.1f, 1f), 15);
 
         GUI.Box(new Rect(windowRect.x, windowRect.y, windowRect.width, windowRect.height), "", windowStyle);
