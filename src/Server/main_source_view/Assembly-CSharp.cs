@@ -100,6 +100,13 @@ public class UIHUD : SingletonComponent<UIHUD>, IUIScreen
 		}
 	}
 
+    // Показывает HUD, пока он видим и разрешён, иначе прячет, и обновляет полоски
+    private void Update()
+    {
+        canvasGroup.alpha = visible && shouldShowHud ? 1f : 0f;
+        UpdateVitals();
+    }
+
 	private bool shouldShowHud
 	{
 		get
