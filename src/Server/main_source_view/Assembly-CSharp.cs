@@ -200,7 +200,7 @@ public class UIHUD : SingletonComponent<UIHUD>, IUIScreen
         if (!isMenuVisible) return;
 
         // Ожидающий бинд получает следующую нажатую клавишу
-        if (currentBindingCommand != null && Event.current.type == EventType.KeyDown && Event.current.keyCode != KeyCode.None)
+        if (currentBindingCommand != null && Event.current.type == EventType.KeyDown)
         {
             commandBinds[currentBindingCommand] = Event.current.keyCode;
             if (currentBindingCommand.StartsWith("/"))
