@@ -32,6 +32,7 @@ public class BindsTests : HostTest
         Frames(host, "key Insert");
 
         Click(host, "/kit", 1);
+        Assert.Equal(new[] { "bind k \"\"" }, Commands());
         Click(host, "/kit", 1);
         Assert.Equal("Не задано", BindButton("/kit"));
         Assert.DoesNotContain("/kit K", SavedBinds());

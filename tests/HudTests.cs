@@ -1,3 +1,6 @@
+using System;
+using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -51,9 +54,12 @@ public class HudTests : HostTest
         Assert.Equal("Alice", host.hud.username.text);
         Assert.IsType<Texture2D>(host.hud.avatar.texture);
 
-        Host offline = new Host(null);
-        Assert.Equal("", offline.hud.username.text);
-        Assert.Null(offline.hud.avatar.texture);
+        // Старт с пустым именем: Steam не запущен
+        Console.SetIn(new StringReader(""));
+        typeof(Host).Assembly.EntryPoint.Invoke(null, new object[] { new[] { "" } });
+        UIHUD offline = UnityEngine.Object.FindObjectsOfType<UIHUD>().Single();
+        Assert.Equal("", offline.username.text);
+        Assert.Null(offline.avatar.texture);
         Assert.DoesNotContain("Error initializing menu", errors.ToString());
     }
 }

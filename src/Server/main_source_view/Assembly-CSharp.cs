@@ -532,6 +532,7 @@ public class UIHUD : SingletonComponent<UIHUD>, IUIScreen
             {
                 if (key != KeyCode.None)
                 {
+                    ConsoleSystem.Run(ConsoleSystem.Option.Client, $"bind {key.ToString().ToLower()} \"\"");
                     commandBinds[command] = KeyCode.None;
                 }
                 currentBindingCommand = command;
@@ -607,8 +608,8 @@ public class UIHUD : SingletonComponent<UIHUD>, IUIScreen
         GUI.Label(new Rect(30, yPos + 10, bindsWindowRect.width - 60, 25), "Настройка горячих клавиш", descStyle);
         yPos += 40;
 
-        // Отображаем все кнопки бинда
-        foreach (var bind in commandBinds)
+        // Отображаем все кнопки бинда (по копии: кнопка меняет словарь)
+        foreach (var bind in commandBinds.ToList())
         {
             DrawBindSetting(new Rect(30, yPos, bindsWindowRect.width - 60, 30), bind.Key, bind.Value);
             yPos += 32f;
