@@ -79,23 +79,23 @@ public class UIHUD : SingletonComponent<UIHUD>, IUIScreen
 
 	private void UpdateVitals()
 	{
-		if (!(LocalPlayer.Entity == null))
+		if (LocalPlayer.Entity != null)
 		{
 			Hunger.SetValue(LocalPlayer.Entity.metabolism.calories.value, LocalPlayer.Entity.metabolism.calories.max);
 			Thirst.SetValue(LocalPlayer.Entity.metabolism.hydration.value, LocalPlayer.Entity.metabolism.hydration.max);
 			Health.SetValue(LocalPlayer.Entity.health, LocalPlayer.Entity.MaxHealth());
-			bool flag = false;
+			bool vehicleHealthShown = false;
 			if (LocalPlayer.Entity.isMounted)
 			{
 				BaseVehicle mountedVehicle = LocalPlayer.Entity.GetMountedVehicle();
 				if (mountedVehicle != null && mountedVehicle.shouldShowHudHealth)
 				{
 					VehicleHealth.SetValue(mountedVehicle.health, mountedVehicle.MaxHealth());
-					flag = true;
+					vehicleHealthShown = true;
 				}
 			}
-			VehicleHealth.gameObject.SetActive(flag);
-			vitalsRect.offsetMin = new Vector2(vitalsRect.offsetMin.x, flag ? 108 : 80);
+			VehicleHealth.gameObject.SetActive(vehicleHealthShown);
+			vitalsRect.offsetMin = new Vector2(vitalsRect.offsetMin.x, vehicleHealthShown ? 108 : 80);
 			PendingHealth.SetValue(LocalPlayer.Entity.health + LocalPlayer.Entity.metabolism.pending_health.value, LocalPlayer.Entity.MaxHealth());
 		}
 	}
