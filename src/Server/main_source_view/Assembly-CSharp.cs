@@ -117,7 +117,7 @@ public class UIHUD : SingletonComponent<UIHUD>, IUIScreen
 				{
 					return false;
 				}
-				if ((bool)SingletonComponent<CameraMan>.Instance && SingletonComponent<CameraMan>.Instance.isActiveAndEnabled)
+				if (SingletonComponent<CameraMan>.Instance && SingletonComponent<CameraMan>.Instance.isActiveAndEnabled)
 				{
 					return false;
 				}
@@ -171,7 +171,6 @@ public class UIHUD : SingletonComponent<UIHUD>, IUIScreen
         windowRect = new Rect(10, 10, 350, 350);
         dragOffset = Vector2.zero;
         bindsWindowRect = new Rect(370, 10, 300, 400);
-        dragOffset = Vector2.zero;
         toggleAnimations = new Dictionary<string, float>();
 
         commandBinds = new Dictionary<string, KeyCode>
@@ -217,17 +216,17 @@ public class UIHUD : SingletonComponent<UIHUD>, IUIScreen
 
         GUIStyle windowStyle = GetCachedStyle("darkBox", new Color(0.1f, 0.1f, 0.1f, 1f), 15);
 
-        GUI.Box(new Rect(windowRect.x, windowRect.y, windowRect.width, windowRect.height), "", windowStyle);
+        GUI.Box(windowRect, "", windowStyle);
         windowRect = GUI.Window(0, windowRect, DrawMainWindow, "");
 
         // Отображаем окно биндов
-        GUI.Box(new Rect(bindsWindowRect.x, bindsWindowRect.y, bindsWindowRect.width, bindsWindowRect.height), "", windowStyle);
+        GUI.Box(bindsWindowRect, "", windowStyle);
         bindsWindowRect = GUI.Window(1, bindsWindowRect, DrawBindsWindow, "");
 
         // Обрабатываем перетаскивание для окон
         if (Event.current.type == EventType.MouseDown && Event.current.button == 0)
         {
-            Vector2 mousePos = new Vector2(Event.current.mousePosition.x, Event.current.mousePosition.y);
+            Vector2 mousePos = Event.current.mousePosition;
             Rect headerRect = new Rect(windowRect.x, windowRect.y, windowRect.width, 30);
             
             if (headerRect.Contains(mousePos))
